@@ -538,13 +538,16 @@ parent.closeDlgAndRefresh('刪除成功', 'btnPage');
 
         protected void btnAddDtl_Click(object sender, EventArgs e)
         {
-            List<tsbReceipt> gv = ((List<tsbReceipt>)ViewState["GViewData"]);
+            List<actEstimateAuditDAO.ModifyGVShowView> gv = ((List<actEstimateAuditDAO.ModifyGVShowView>)ViewState["GViewData"]);
+            actEstimateAuditDAO.ModifyFVShowView fv = ((ViewState["FViewData"]) as actEstimateAuditDAO.ModifyFVShowView);
 
-            tsbReceipt data = new tsbReceipt();
+            using (var dao = new actEstimateAuditDAO())
+                gv.AddRange(dao.get_Modify_actEstimateAudit_GVData(fv.acmYear, fv.acmNo, fv.acmNo1, fv.acmNo2, fv.acvNo, fv.acvNo1, fv.acvNo2, fv.acmNoPrv, fv.acpPayYear, fv.acpPayNo).Where(x => !gv.Any(y => y.KeyArray == x.KeyArray)));
             
             ViewState["GViewData"] = gv;
             GridView1.DataSource = gv.AsEnumerable();
             GridView1.DataBind();
+            ((Label)FormView1.FindControl("lblAcpMoneyALL")).Text = DBConver.ToMoney(gv.Sum(x => x.ReceiptAuditMoney));
 
         }
 
@@ -563,13 +566,13 @@ parent.closeDlgAndRefresh('刪除成功', 'btnPage');
                 }
                 else
                 {
-                    data.ReceiptAuditMoney = DBConver.ToDecimal(txtReceiptAuditMoney.Text);
-                    if (data.ReceiptAuditMoney < 0)
+                    if (DBConver.ToDecimal(txtReceiptAuditMoney.Text) < 0)
                     {
                         MyLibrary.JavaScriptExt.Alert("減列金額不可輸入負值");
                         return;
                     }
-                    ViewState["tsbViewList"] = gv;
+                    data.ReceiptAuditMoney = DBConver.ToDecimal(txtReceiptAuditMoney.Text);
+                    ViewState["GViewData"] = gv;
                     GridView1.DataSource = gv.AsEnumerable();
                     GridView1.DataBind();
                     ((Label)FormView1.FindControl("lblAcpMoneyALL")).Text = DBConver.ToMoney(gv.Sum(x => x.ReceiptAuditMoney));
@@ -581,6 +584,16 @@ parent.closeDlgAndRefresh('刪除成功', 'btnPage');
 
         protected void btnDeleteDtl_Click(object sender, EventArgs e)
         {
+            List<actEstimateAuditDAO.ModifyGVShowView> gv = ((List<actEstimateAuditDAO.ModifyGVShowView>)ViewState["GViewData"]);
+            if (gv == null || gv.RemoveAll(x => x.KeyArray == txtKeyArray.Text.Trim()) == 0)
+            {
+                MyLibrary.JavaScriptExt.Alert("尚未選擇要刪除的項目！");
+                return;
+            }
+            ViewState["GViewData"] = gv;
+            GridView1.DataSource = gv.AsEnumerable();
+            GridView1.DataBind();
+            ((Label)FormView1.FindControl("lblAcpMoneyALL")).Text = DBConver.ToMoney(gv.Sum(x => x.ReceiptAuditMoney));
         }
 
 

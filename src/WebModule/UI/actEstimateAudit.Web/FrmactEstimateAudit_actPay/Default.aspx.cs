@@ -7,6 +7,7 @@ using Newtonsoft.Json;
 using Core.Model;
 using ShareFunc;
 using System.Data;
+using System.Linq;
 using System.Web.UI.HtmlControls;
 
 namespace UI.actEstimateAudit.Web.FrmactEstimateAudit_actPay
@@ -108,7 +109,23 @@ namespace UI.actEstimateAudit.Web.FrmactEstimateAudit_actPay
 
         protected void btnExport_Click(object sender, EventArgs e)
         {
+            ShareFunc.DataFunc.SetSearchValue(this.SearchValue, pnlSearch, this.DefYear.ToString());
 
+            using (ShareTable.DAO.actEstimateAuditDAO dao = new ShareTable.DAO.actEstimateAuditDAO())
+            {
+                int iCount = 0;
+                //全部頁的資料
+                DataTable dt = DBFunc.ModelToDT(dao.get_Default_actEstimateAudit_GVData(this.SearchValue, this.acmKidNumOption, 0, int.MaxValue, ref iCount));
+
+                Response.Clear();
+                Response.ContentType = "text/csv";
+                Response.AddHeader("Content-Disposition", "attachment; filename=actEstimateAudit.csv");
+                Response.BinaryWrite(System.Text.Encoding.UTF8.GetPreamble());
+                Response.Write(string.Join(",", dt.Columns.Cast<DataColumn>().Select(c => c.ColumnName)) + "\r\n");
+                foreach (DataRow row in dt.Rows)
+                    Response.Write(string.Join(",", row.ItemArray.Select(v => "\"" + v.ToString().Replace("\"", "\"\"") + "\"")) + "\r\n");
+                Response.End();
+            }
         }
     }
 }

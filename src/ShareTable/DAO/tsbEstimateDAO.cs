@@ -1,0 +1,9 @@
+using DBModel;
+
+namespace ShareTable.DAO
+{
+    public class tsbEstimateDAO : BaseDAO<tsbEstimate>
+    {
+        public tsbEstimateDAO() : base("tsbYear", "tsbEstimateNo", "tsbApplyNo", "tsbApplySeq", "tsbDecideNo", "tsbDecideSeq") { }
+    }
+}

@@ -1,0 +1,9 @@
+using DBModel;
+
+namespace ShareTable.DAO
+{
+    public class tsbEstimateOverAgainstDAO : BaseDAO<tsbEstimateOverAgainst>
+    {
+        public tsbEstimateOverAgainstDAO() : base("tsbYear", "tsbEstimateNo", "tsbApplyNo", "tsbApplySeq", "tsbDecideNo", "tsbDecideSeq") { }
+    }
+}
