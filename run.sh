@@ -1,7 +1,7 @@
 #!/bin/bash
 # Builds and serves the 估列審定 module on 127.0.0.1: PostgreSQL (port from web.config's connection string,
 # database reloaded from db/), fastcgi-mono-server4 and nginx (port WEB_PORT, default 8086).
-# usage: bash run.sh start | stop | test
+# usage: bash run.sh start | stop | test | install
 set -e
 cd "$(dirname "$0")"
 WEB=$PWD/src/WebModule/UI/actEstimateAudit.Web
@@ -12,8 +12,13 @@ FCGI_PORT=${FCGI_PORT:-9086}
 PG_PORT=$(grep -o 'Port=[0-9]*' $WEB/web.config | cut -d= -f2)
 URL=http://127.0.0.1:$WEB_PORT/FrmactEstimateAudit_actPay/Default.aspx
 
+install() {
+  apt-get update
+  DEBIAN_FRONTEND=noninteractive apt-get install -y mono-complete mono-fastcgi-server4 nginx-light postgresql-15
+}
+
 start() {
-  command -v fastcgi-mono-server4 nginx >/dev/null || { apt-get update; DEBIAN_FRONTEND=noninteractive apt-get install -y mono-complete mono-fastcgi-server4 nginx-light; }
+  [ -x $PG/pg_ctl ] && command -v fastcgi-mono-server4 nginx >/dev/null || install
   stop
   dotnet build -nologo -v q $WEB
   mkdir -p $RUN && chown postgres $RUN
@@ -27,6 +32,7 @@ start() {
   cat >$RUN/nginx.conf <<CONF
 user root;
 pid $RUN/nginx.pid;
+error_log $RUN/nginx.log;
 events {}
 http {
   server {
@@ -56,6 +62,7 @@ stop() {
 
 case "$1" in
   stop) stop ;;
+  install) install ;;
   test) start; trap stop EXIT; ACT_URL=$URL dotnet test tests ;;
   *) start ;;
 esac

@@ -11,7 +11,7 @@ namespace MyLibrary
         public static void Alert(string msg)
         {
             Page page = (Page)HttpContext.Current.Handler;
-            ScriptManager.RegisterStartupScript(page, typeof(Page), "alert" + msg, "alert(" + HttpUtility.JavaScriptStringEncode(msg, true) + ");", true);
+            page.ClientScript.RegisterStartupScript(typeof(Page), "alert" + msg, "alert(" + HttpUtility.JavaScriptStringEncode(msg, true) + ");", true);
         }
     }
 }
