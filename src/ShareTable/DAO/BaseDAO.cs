@@ -65,8 +65,8 @@ namespace ShareTable.DAO
 
         public void Del(T entity)
         {
-            object[] keyValues = KeyValues(entity);
-            if (tracked.ContainsKey(entity)) keyValues = tracked[entity];
+            object[] keyValues;
+            if (!tracked.TryGetValue(entity, out keyValues)) keyValues = KeyValues(entity);
             tracked.Remove(entity);
             pending.Add(new KeyValuePair<string, object>("delete from " + table + Where, KeyParams(null, keyValues)));
         }
