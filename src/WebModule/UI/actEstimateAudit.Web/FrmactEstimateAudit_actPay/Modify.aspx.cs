@@ -40,26 +40,26 @@ namespace UI.actEstimateAudit.Web.FrmactEstimateAudit_actPay
             {
                 //取得查詢條件值(前一支程式傳過來)
                 string edit_Data = "";
-                string aidNumOption = "";
+                string acmKidNumOption = "";
                 QueryString.TryGetValue("Keys", out edit_Data);
-                QueryString.TryGetValue("acmKidNumOption", out aidNumOption);
-                HidacmKidNumOption.Value = aidNumOption;
+                QueryString.TryGetValue("acmKidNumOption", out acmKidNumOption);
+                HidacmKidNumOption.Value = acmKidNumOption;
 
                 actEstimateAuditDAO.actEstimateAudit mappayData = JsonConvert.DeserializeObject<actEstimateAuditDAO.actEstimateAudit>(edit_Data);
 
                 //畫面資料DB IN PG
-                using (var _actPaydao = new actEstimateAuditDAO())
+                using (var _auditDao = new actEstimateAuditDAO())
                 {
                     if (FormStatus == PageFormStatus.AddNew)
                     {
                         mappayData.acpPayNo = 0;
                     }
-                    List<actEstimateAuditDAO.ModifyGVShowView> gv = _actPaydao.get_Modify_actEstimateAudit_GVData(mappayData.acmYear, mappayData.acmNo, (int)mappayData.acmNo1, (int)mappayData.acmNo2, mappayData.acvNo, mappayData.acvNo1, mappayData.acvNo2, mappayData.acmNoPrv, mappayData.acpPayYear, mappayData.acpPayNo);
+                    List<actEstimateAuditDAO.ModifyGVShowView> gv = _auditDao.get_Modify_actEstimateAudit_GVData(mappayData.acmYear, mappayData.acmNo, (int)mappayData.acmNo1, (int)mappayData.acmNo2, mappayData.acvNo, mappayData.acvNo1, mappayData.acvNo2, mappayData.acmNoPrv, mappayData.acpPayYear, mappayData.acpPayNo);
                     DataTable dt = DBFunc.ModelToDT(gv);
 
 
-                    actEstimateAuditDAO.ModifyFVShowView fv = _actPaydao.get_Modify_actEstimateAudit_FVData(mappayData.acmYear, mappayData.acmNo, mappayData.acmNoPrv, mappayData.acpPayYear, mappayData.acpPayNo,
-                                                                                                            (int)mappayData.acmNo1, (int)mappayData.acmNo2, mappayData.acvNo, mappayData.acvNo1, mappayData.acvNo2, aidNumOption);
+                    actEstimateAuditDAO.ModifyFVShowView fv = _auditDao.get_Modify_actEstimateAudit_FVData(mappayData.acmYear, mappayData.acmNo, mappayData.acmNoPrv, mappayData.acpPayYear, mappayData.acpPayNo,
+                                                                                                            (int)mappayData.acmNo1, (int)mappayData.acmNo2, mappayData.acvNo, mappayData.acvNo1, mappayData.acvNo2, acmKidNumOption);
 
                     if (gv.Count > 0)
                         fv.AcpMoneyALL = gv.Sum(x => x.ReceiptAuditMoney);
@@ -164,11 +164,11 @@ namespace UI.actEstimateAudit.Web.FrmactEstimateAudit_actPay
 
                     if (FormStatus == PageFormStatus.AddNew)
                     {
-                        actEstimateAuditDAO _actPaydao = new actEstimateAuditDAO();
-                        short maxActPayNo = DBConver.ToShort(_actPaydao.getMaxactPayNo(DBConver.ToInt(editDatas["acmYear"]), DBConver.ToInt(editDatas["acmNo"]), DBConver.ToInt(editDatas["acpPayYear"])));
+                        actEstimateAuditDAO _auditDao = new actEstimateAuditDAO();
+                        short maxActPayNo = DBConver.ToShort(_auditDao.getMaxactPayNo(DBConver.ToInt(editDatas["acmYear"]), DBConver.ToInt(editDatas["acmNo"]), DBConver.ToInt(editDatas["acpPayYear"])));
 
                         actPay actPayData = new actPay();
-                        actPayData = _actPaydao.SetActPayData(DBConver.ToShort(editDatas["acmYear"]), DBConver.ToInt(editDatas["acmNo"]), HidacmKidNumOption.Value);
+                        actPayData = _auditDao.SetActPayData(DBConver.ToShort(editDatas["acmYear"]), DBConver.ToInt(editDatas["acmNo"]), HidacmKidNumOption.Value);
 
                         DataTable dt = shareFunction01.DataToEntity.LinqQueryToDataTable(new List<actPay>() { actPayData });
 
@@ -206,7 +206,7 @@ namespace UI.actEstimateAudit.Web.FrmactEstimateAudit_actPay
 
                         List<actPayVisa> actPayVisaData = new List<actPayVisa>();
                         List<actPayVisa> actPayVisaSave = new List<actPayVisa>();
-                        actPayVisaData = _actPaydao.SetActPayVisaData(DBConver.ToShort(editDatas["acmYear"]), DBConver.ToInt(editDatas["acmNo"]), DBConver.ToInt(editDatas["acmNoPrv"]), DBConver.ToShort(editDatas["acpPayYear"]));
+                        actPayVisaData = _auditDao.SetActPayVisaData(DBConver.ToShort(editDatas["acmYear"]), DBConver.ToInt(editDatas["acmNo"]), DBConver.ToInt(editDatas["acmNoPrv"]), DBConver.ToShort(editDatas["acpPayYear"]));
 
                         DataTable dt2 = DBFunc.ModelToDT(actPayVisaData);
                         short maxAcvSubNo = 1; //acvSubNo
@@ -343,7 +343,7 @@ namespace UI.actEstimateAudit.Web.FrmactEstimateAudit_actPay
                     }
                     else if (FormStatus == PageFormStatus.Edit)
                     {
-                        actEstimateAuditDAO _actPaydao = new actEstimateAuditDAO();
+                        actEstimateAuditDAO _auditDao = new actEstimateAuditDAO();
 
                         actPay actData = new actPay();
 
