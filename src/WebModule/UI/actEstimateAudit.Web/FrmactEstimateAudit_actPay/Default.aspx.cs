@@ -104,7 +104,7 @@ namespace UI.actEstimateAudit.Web.FrmactEstimateAudit_actPay
         }
         protected void btnSearchClear_Click(object sender, EventArgs e)
         {
-            DataFunc.ClearCtrlsData(this.pnlSearch.Controls, (int)this.DefYear, this.UnitNo, this.Mod);
+            DataFunc.ClearCtrlsData(this.pnlSearch.Controls, this.DefYear, this.UnitNo, this.Mod);
         }
 
         protected void btnExport_Click(object sender, EventArgs e)

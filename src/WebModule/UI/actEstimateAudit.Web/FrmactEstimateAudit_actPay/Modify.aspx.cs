@@ -54,19 +54,19 @@ namespace UI.actEstimateAudit.Web.FrmactEstimateAudit_actPay
                     {
                         mappayData.acpPayNo = 0;
                     }
-                    List<actEstimateAuditDAO.ModifyGVShowView> gv = _auditDao.get_Modify_actEstimateAudit_GVData(mappayData.acmYear, mappayData.acmNo, (int)mappayData.acmNo1, (int)mappayData.acmNo2, mappayData.acvNo, mappayData.acvNo1, mappayData.acvNo2, mappayData.acmNoPrv, mappayData.acpPayYear, mappayData.acpPayNo);
+                    List<actEstimateAuditDAO.ModifyGVShowView> gv = _auditDao.get_Modify_actEstimateAudit_GVData(mappayData.acmYear, mappayData.acmNo, mappayData.acmNo1, mappayData.acmNo2, mappayData.acvNo, mappayData.acvNo1, mappayData.acvNo2, mappayData.acmNoPrv, mappayData.acpPayYear, mappayData.acpPayNo);
                     DataTable dt = DBFunc.ModelToDT(gv);
 
 
                     actEstimateAuditDAO.ModifyFVShowView fv = _auditDao.get_Modify_actEstimateAudit_FVData(mappayData.acmYear, mappayData.acmNo, mappayData.acmNoPrv, mappayData.acpPayYear, mappayData.acpPayNo,
-                                                                                                            (int)mappayData.acmNo1, (int)mappayData.acmNo2, mappayData.acvNo, mappayData.acvNo1, mappayData.acvNo2, acmKidNumOption);
+                                                                                                            mappayData.acmNo1, mappayData.acmNo2, mappayData.acvNo, mappayData.acvNo1, mappayData.acvNo2, acmKidNumOption);
 
                     if (gv.Count > 0)
                         fv.AcpMoneyALL = gv.Sum(x => x.ReceiptAuditMoney);
-                    FormView1.DataSource = new List<actEstimateAuditDAO.ModifyFVShowView>() { fv }.ToList();
+                    FormView1.DataSource = new List<actEstimateAuditDAO.ModifyFVShowView>() { fv };
                     FormView1.DataBind();
 
-                    GridView1.DataSource = gv.AsEnumerable();
+                    GridView1.DataSource = gv;
                     GridView1.DataBind();
 
                     ViewState["FViewData"] = fv;
@@ -545,7 +545,7 @@ parent.closeDlgAndRefresh('刪除成功', 'btnPage');
                 gv.AddRange(dao.get_Modify_actEstimateAudit_GVData(fv.acmYear, fv.acmNo, fv.acmNo1, fv.acmNo2, fv.acvNo, fv.acvNo1, fv.acvNo2, fv.acmNoPrv, fv.acpPayYear, fv.acpPayNo).Where(x => !gv.Any(y => y.KeyArray == x.KeyArray)));
             
             ViewState["GViewData"] = gv;
-            GridView1.DataSource = gv.AsEnumerable();
+            GridView1.DataSource = gv;
             GridView1.DataBind();
             ((Label)FormView1.FindControl("lblAcpMoneyALL")).Text = DBConver.ToMoney(gv.Sum(x => x.ReceiptAuditMoney));
 
@@ -573,7 +573,7 @@ parent.closeDlgAndRefresh('刪除成功', 'btnPage');
                     }
                     data.ReceiptAuditMoney = DBConver.ToDecimal(txtReceiptAuditMoney.Text);
                     ViewState["GViewData"] = gv;
-                    GridView1.DataSource = gv.AsEnumerable();
+                    GridView1.DataSource = gv;
                     GridView1.DataBind();
                     ((Label)FormView1.FindControl("lblAcpMoneyALL")).Text = DBConver.ToMoney(gv.Sum(x => x.ReceiptAuditMoney));
                 }
@@ -591,7 +591,7 @@ parent.closeDlgAndRefresh('刪除成功', 'btnPage');
                 return;
             }
             ViewState["GViewData"] = gv;
-            GridView1.DataSource = gv.AsEnumerable();
+            GridView1.DataSource = gv;
             GridView1.DataBind();
             ((Label)FormView1.FindControl("lblAcpMoneyALL")).Text = DBConver.ToMoney(gv.Sum(x => x.ReceiptAuditMoney));
         }
