@@ -15,7 +15,6 @@ using System.Transactions;
 using System.Linq;
 using System.Data.OleDb;
 
-using shareFunction01;
 using MyLibrary;
 using ShareFunc;
 using Core.BaseForm;
@@ -55,7 +54,6 @@ namespace UI.actEstimateAudit.Web.FrmactEstimateAudit_actPay
                         mappayData.acpPayNo = 0;
                     }
                     List<actEstimateAuditDAO.ModifyGVShowView> gv = _auditDao.get_Modify_actEstimateAudit_GVData(mappayData.acmYear, mappayData.acmNo, mappayData.acmNo1, mappayData.acmNo2, mappayData.acvNo, mappayData.acvNo1, mappayData.acvNo2, mappayData.acmNoPrv, mappayData.acpPayYear, mappayData.acpPayNo);
-                    DataTable dt = DBFunc.ModelToDT(gv);
 
 
                     actEstimateAuditDAO.ModifyFVShowView fv = _auditDao.get_Modify_actEstimateAudit_FVData(mappayData.acmYear, mappayData.acmNo, mappayData.acmNoPrv, mappayData.acpPayYear, mappayData.acpPayNo,
@@ -125,8 +123,6 @@ namespace UI.actEstimateAudit.Web.FrmactEstimateAudit_actPay
             {
                 try
                 {
-                    actEstimateAuditDAO.ModifyFVShowView fv = ((ViewState["FViewData"]) as actEstimateAuditDAO.ModifyFVShowView);
-
                     List<actEstimateAuditDAO.ModifyGVShowView> gv = (ViewState["GViewData"] as List<actEstimateAuditDAO.ModifyGVShowView>);
 
                     List<actEstimateAuditDAO.ModifyGVShowView> gvSAVE = gv.Where(x => (x.acvPrePayFlag ?? "0") == "0").ToList();
@@ -167,10 +163,7 @@ namespace UI.actEstimateAudit.Web.FrmactEstimateAudit_actPay
                         actEstimateAuditDAO _auditDao = new actEstimateAuditDAO();
                         short maxActPayNo = DBConver.ToShort(_auditDao.getMaxactPayNo(DBConver.ToInt(editDatas["acmYear"]), DBConver.ToInt(editDatas["acmNo"]), DBConver.ToInt(editDatas["acpPayYear"])));
 
-                        actPay actPayData = new actPay();
-                        actPayData = _auditDao.SetActPayData(DBConver.ToShort(editDatas["acmYear"]), DBConver.ToInt(editDatas["acmNo"]), HidacmKidNumOption.Value);
-
-                        DataTable dt = shareFunction01.DataToEntity.LinqQueryToDataTable(new List<actPay>() { actPayData });
+                        actPay actPayData = _auditDao.SetActPayData(DBConver.ToShort(editDatas["acmYear"]), DBConver.ToInt(editDatas["acmNo"]), HidacmKidNumOption.Value);
 
                         #region 報支
 
@@ -204,11 +197,9 @@ namespace UI.actEstimateAudit.Web.FrmactEstimateAudit_actPay
 
                         #region 明細
 
-                        List<actPayVisa> actPayVisaData = new List<actPayVisa>();
                         List<actPayVisa> actPayVisaSave = new List<actPayVisa>();
-                        actPayVisaData = _auditDao.SetActPayVisaData(DBConver.ToShort(editDatas["acmYear"]), DBConver.ToInt(editDatas["acmNo"]), DBConver.ToInt(editDatas["acmNoPrv"]), DBConver.ToShort(editDatas["acpPayYear"]));
+                        List<actPayVisa> actPayVisaData = _auditDao.SetActPayVisaData(DBConver.ToShort(editDatas["acmYear"]), DBConver.ToInt(editDatas["acmNo"]), DBConver.ToInt(editDatas["acmNoPrv"]), DBConver.ToShort(editDatas["acpPayYear"]));
 
-                        DataTable dt2 = DBFunc.ModelToDT(actPayVisaData);
                         short maxAcvSubNo = 1; //acvSubNo
 
                         foreach (actEstimateAuditDAO.ModifyGVShowView gvRow in gvSAVE)
@@ -343,9 +334,7 @@ namespace UI.actEstimateAudit.Web.FrmactEstimateAudit_actPay
                     }
                     else if (FormStatus == PageFormStatus.Edit)
                     {
-                        actEstimateAuditDAO _auditDao = new actEstimateAuditDAO();
-
-                        actPay actData = new actPay();
+                        actPay actData;
 
                         #region 報支
 
@@ -461,8 +450,6 @@ namespace UI.actEstimateAudit.Web.FrmactEstimateAudit_actPay
             {
                 try
                 {
-                    actEstimateAuditDAO.ModifyFVShowView fv = ((ViewState["FViewData"]) as actEstimateAuditDAO.ModifyFVShowView);
-
                     List<actEstimateAuditDAO.ModifyGVShowView> gv = (ViewState["GViewData"] as List<actEstimateAuditDAO.ModifyGVShowView>);
 
                     List<actEstimateAuditDAO.ModifyGVShowView> gvSAVE = gv.Where(x => (x.acvPrePayFlag ?? "0") == "0").ToList();
@@ -475,7 +462,7 @@ namespace UI.actEstimateAudit.Web.FrmactEstimateAudit_actPay
 
 
                     
-                    actPay data = new actPay();
+                    actPay data;
                     using (var dao = new actPayDAO())
                     {
                         data = dao.getData(DBConver.ToInt(editDatas["acmNo"]), DBConver.ToShort(editDatas["acmYear"]), DBConver.ToShort(editDatas["acpPayNo"]), DBConver.ToShort(editDatas["acpPayYear"]));
@@ -553,8 +540,6 @@ parent.closeDlgAndRefresh('刪除成功', 'btnPage');
 
         protected void btnModifyDtl_Click(object sender, EventArgs e)
         {
-            actEstimateAuditDAO.ModifyFVShowView fv = ((ViewState["FViewData"]) as actEstimateAuditDAO.ModifyFVShowView);
-
             List<actEstimateAuditDAO.ModifyGVShowView> gv = ((List<actEstimateAuditDAO.ModifyGVShowView>)ViewState["GViewData"]);
             if (gv != null && gv.Count > 0)
             {
